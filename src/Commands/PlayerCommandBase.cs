@@ -34,7 +34,7 @@ internal abstract class PlayerCommandBase : ICommand
 
     protected static DateTime? LastUpdated = null;
 
-    protected static HttpConnectionStatusCode? LastPlaybackStatus = null;
+    protected static HttpStatusCode? LastPlaybackStatus = null;
 
     protected static string StationId = string.Empty;
 
@@ -42,6 +42,12 @@ internal abstract class PlayerCommandBase : ICommand
     /// MainWindowViewModel
     /// </summary>
     private MainWindowViewModel? mainWindowViewModel;
+
+    static PlayerCommandBase()
+    {
+        // Each link that the reconnect timer hands on is played by the shared playback session.
+        ReconnectThrottle.Restart += PlaybackSession.Play;
+    }
 
     protected PlayerCommandBase(MainWindowViewModel inMainWindowViewModel)
     {
@@ -141,7 +147,7 @@ internal abstract class PlayerCommandBase : ICommand
     protected void ShowInitializePanel()
     {
         // The panel visibility properties are strings; Collapsed.ToString() gives "Collapsed".
-        this.GetViewModel().InitializePanelVisibility = nameof(Visibility);
+        this.GetViewModel().InitializePanelVisibility = nameof(Visibility.Visible);
         this.GetViewModel().MainPanelVisibility = Visibility.Collapsed.ToString();
         this.GetViewModel().ErrorPanelVisibility = Visibility.Collapsed.ToString();
     }
@@ -149,7 +155,7 @@ internal abstract class PlayerCommandBase : ICommand
     protected void ShowMainPanel()
     {
         this.GetViewModel().InitializePanelVisibility = Visibility.Collapsed.ToString();
-        this.GetViewModel().MainPanelVisibility = nameof(Visibility);
+        this.GetViewModel().MainPanelVisibility = nameof(Visibility.Visible);
         this.GetViewModel().ErrorPanelVisibility = Visibility.Collapsed.ToString();
     }
 
@@ -158,7 +164,7 @@ internal abstract class PlayerCommandBase : ICommand
         this.GetViewModel().ErrorMessage = message;
         this.GetViewModel().InitializePanelVisibility = Visibility.Collapsed.ToString();
         this.GetViewModel().MainPanelVisibility = Visibility.Collapsed.ToString();
-        this.GetViewModel().ErrorPanelVisibility = nameof(Visibility);
+        this.GetViewModel().ErrorPanelVisibility = nameof(Visibility.Visible);
 
         // 一旦Falseに設定しないと、Windowの最背面になった時に2回前に戻ってしまう
         this.GetViewModel().Topmost = true;
@@ -170,14 +176,14 @@ internal abstract class PlayerCommandBase : ICommand
 
     protected void ShowPlayButton()
     {
-        this.GetViewModel().PlayButtonVisibility = nameof(Visibility);
+        this.GetViewModel().PlayButtonVisibility = nameof(Visibility.Visible);
         this.GetViewModel().PauseButtonVisibility = Visibility.Collapsed.ToString();
     }
 
     protected void ShowPauseButton()
     {
         this.GetViewModel().PlayButtonVisibility = Visibility.Collapsed.ToString();
-        this.GetViewModel().PauseButtonVisibility = nameof(Visibility);
+        this.GetViewModel().PauseButtonVisibility = nameof(Visibility.Visible);
     }
 
     protected void StopPlayback()
@@ -244,7 +250,7 @@ internal abstract class PlayerCommandBase : ICommand
 
     /// <summary>
     /// 放送局固有のURLを取得する。
-    /// 候補のURLが2つ未満の場合は空文字を返す。
+    /// 候補のURLが1つもない場合は空文字を返す。
     /// </summary>
     /// <param name="stationId">放送局ID</param>
     /// <returns>放送局固有のURL</returns>
@@ -261,9 +267,9 @@ internal abstract class PlayerCommandBase : ICommand
         var urlLists = urlXml.Descendants("url").Where(
                 element => (string?)element.Attribute("areafree") == "0" && (string?)element.Attribute("timefree") == "0");
 
-        // At least two plain (areafree="0", timefree="0") candidates are required; with fewer, the
-        // result is empty rather than a partial match.
-        if (urlLists.Count() < 2)
+        // At least one plain (areafree="0", timefree="0") candidate is required; with none, the
+        // result is empty.
+        if (!urlLists.Any())
         {
             return string.Empty;
         }

@@ -1,0 +1,10 @@
+using System;
+
+namespace RadiApp.Commands;
+
+/// <summary>
+/// MissingAreaException
+/// </summary>
+internal class MissingAreaException : Exception
+{
+}

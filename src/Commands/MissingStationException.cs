@@ -1,0 +1,10 @@
+using System;
+
+namespace RadiApp.Commands;
+
+/// <summary>
+/// MissingStationException
+/// </summary>
+internal class MissingStationException : Exception
+{
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace RadiApp.Commands;
+
+/// <summary>
+/// NotSupportedCommandException
+/// </summary>
+internal class NotSupportedCommandException : Exception
+{
+}
