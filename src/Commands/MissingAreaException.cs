@@ -3,7 +3,7 @@ using System;
 namespace RadiApp.Commands;
 
 /// <summary>
-/// MissingAreaException
+/// Thrown when a stream is started with no area.
 /// </summary>
 internal class MissingAreaException : Exception
 {

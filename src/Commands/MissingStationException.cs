@@ -3,7 +3,7 @@ using System;
 namespace RadiApp.Commands;
 
 /// <summary>
-/// MissingStationException
+/// Thrown when a stream is started with no station.
 /// </summary>
 internal class MissingStationException : Exception
 {

@@ -3,7 +3,7 @@ using System;
 namespace RadiApp.Commands;
 
 /// <summary>
-/// NotSupportedCommandException
+/// Thrown by a command that does not override Execute.
 /// </summary>
 internal class NotSupportedCommandException : Exception
 {
