@@ -23,7 +23,10 @@ public class RateLimiterTests
         {
             Assert.Equal(link, uri);
             Interlocked.Increment(ref count);
-            ticked.Signal();
+            if (!ticked.IsSet)
+            {
+                ticked.Signal();
+            }
         };
         limiter.SetRestartTimer(link);
         limiter.StartRestartTimer();

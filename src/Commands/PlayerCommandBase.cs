@@ -109,8 +109,8 @@ internal abstract class PlayerCommandBase : ICommand
     {
         var client = new Windows.Web.Http.HttpClient();
         var headers = client.DefaultRequestHeaders;
-        headers.Accept.Add(new HttpMediaTypeWithQualityHeaderValue("keep-alive"));
-        headers.AcceptEncoding.Add(new HttpContentCodingWithQualityHeaderValue("gzip, deflate, br"));
+        headers.Connection.Add(new HttpConnectionOptionHeaderValue("keep-alive"));
+        headers.AcceptEncoding.ParseAdd("gzip, deflate, br");
         return client;
     }
 
@@ -189,8 +189,8 @@ internal abstract class PlayerCommandBase : ICommand
     protected void StopPlayback()
     {
         PlaybackSession.Stop();
-        this.StartStream();
-        ResetLoadTimer();
+        StopStream();
+        StartLoadTimer();
     }
 
     protected static void ResetState()
@@ -229,6 +229,12 @@ internal abstract class PlayerCommandBase : ICommand
         Process.GetCurrentProcess().PriorityClass = ProcessPriorityClass.High;
         var partialKey = this.GetPartialKey();
         var stationUrl = GetStationUrl(StationId);
+        if (string.IsNullOrEmpty(stationUrl))
+        {
+            this.ShowConnectionFailedError();
+            return;
+        }
+
         // For station "ABC" the query becomes ?station_id=ABC&l=15&lsid=<32 hex chars>&type=b,
         // appended to the playlist URL.
         var uri = new Uri($"{stationUrl}?station_id={StationId}&l=15&lsid={partialKey}&type=b");
