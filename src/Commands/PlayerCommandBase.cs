@@ -188,9 +188,7 @@ internal abstract class PlayerCommandBase : ICommand
 
     protected void StopPlayback()
     {
-        PlaybackSession.Stop();
-        StopStream();
-        StartLoadTimer();
+        ResetState();
     }
 
     protected static void ResetState()
