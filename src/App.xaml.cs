@@ -34,12 +34,4 @@ namespace RadiApp
             cf.fp();
         }
     }
-
-public partial class MainWindow : Window
-    {
-        public MainWindow()
-        {
-            InitializeComponent();
-        }
-    }
-    }
+}
