@@ -6,32 +6,32 @@ namespace RadiApp
 {
     public partial class App : Application
     {
-        MainWindow mw;
+        MainWindow mainWindow;
 
         void AppStartUp(object sender, StartupEventArgs e)
         {
             Process process = Process.GetCurrentProcess();
             process.PriorityBoostEnabled = true;
             process.PriorityClass = ProcessPriorityClass.Normal;
-            mw = new();
-            WindowPositionStore cf = WindowPositionStore.A(mw);
-            cf.fn();
+            mainWindow = new();
+            WindowPositionStore positionStore = WindowPositionStore.A(mainWindow);
+            positionStore.fn();
             // Set before Show so the window first appears at the stored position.
-            mw.Left = cf.A();
-            mw.Top = cf.a();
-            mw.Show();
+            mainWindow.Left = positionStore.A();
+            mainWindow.Top = positionStore.a();
+            mainWindow.Show();
         }
 
         void AppExit(object sender, ExitEventArgs e)
         {
             // Skips saving when the window was never created, so no position is stored.
-            if (mw == null) return;
+            if (mainWindow == null) return;
 
-            WindowPositionStore cf = WindowPositionStore.fm();
+            WindowPositionStore positionStore = WindowPositionStore.fm();
             // The cast truncates fractions, so 120.7 is stored as 120.
-            cf.A((int)mw.Left);
-            cf.a((int)mw.Top);
-            cf.fp();
+            positionStore.A((int)mainWindow.Left);
+            positionStore.a((int)mainWindow.Top);
+            positionStore.fp();
         }
     }
 }
