@@ -195,7 +195,7 @@ internal abstract class PlayerCommandBase : ICommand
     {
         PlaybackSession.Stop();
         StopStream();
-        StartLoadTimer();
+        StopLoadTimer();
     }
 
     protected static void ResetLoadTimer()
@@ -203,7 +203,7 @@ internal abstract class PlayerCommandBase : ICommand
         PollThrottle.StartRestartTimer();
     }
 
-    protected static void StartLoadTimer()
+    protected static void StopLoadTimer()
     {
         PollThrottle.StopRestartTimer();
     }
