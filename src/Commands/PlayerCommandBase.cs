@@ -225,7 +225,7 @@ internal abstract class PlayerCommandBase : ICommand
 
         // Process priority is raised while streaming and is put back to Normal in StopStream.
         Process.GetCurrentProcess().PriorityClass = ProcessPriorityClass.High;
-        var partialKey = this.GetPartialKey();
+        var sessionId = this.GetSessionId();
         var stationUrl = GetStationUrl(StationId);
         if (string.IsNullOrEmpty(stationUrl))
         {
@@ -235,7 +235,7 @@ internal abstract class PlayerCommandBase : ICommand
 
         // For station "ABC" the query becomes ?station_id=ABC&l=15&lsid=<32 hex chars>&type=b,
         // appended to the playlist URL.
-        var uri = new Uri($"{stationUrl}?station_id={StationId}&l=15&lsid={partialKey}&type=b");
+        var uri = new Uri($"{stationUrl}?station_id={StationId}&l=15&lsid={sessionId}&type=b");
         // The timer is stopped before the new URI is set, so that it restarts cleanly with the new
         // link.
         ReconnectThrottle.StopRestartTimer();
@@ -298,7 +298,7 @@ internal abstract class PlayerCommandBase : ICommand
     /// セッションIDを生成する
     /// </summary>
     /// <returns>乱数とキーから生成したハッシュ文字列</returns>
-    private string GetPartialKey()
+    private string GetSessionId()
     {
         // ランダムな値を生成する
         var result = RandomNumberGenerator.GetInt32(0, 1000000000).ToString();
