@@ -304,9 +304,7 @@ internal abstract class PlayerCommandBase : ICommand
         var result = RandomNumberGenerator.GetInt32(0, 1000000000).ToString();
         // The random value is between 0 and 999,999,999. It is joined with the license key, hashed
         // with MD5 and written as lowercase hex, which always gives 32 characters.
-        var tmp = result + SessionHelper.GetLicenseKey();
-        var encoding = Encoding.UTF8.GetBytes(tmp);
-        var data = MD5.Create().ComputeHash(encoding);
+        var data = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(result + SessionHelper.GetLicenseKey()));
         var stringBuilder = new StringBuilder();
         foreach (var d in data)
         {
